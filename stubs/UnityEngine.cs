@@ -30,7 +30,7 @@ public struct Vector2
     public static Vector2 down => new Vector2(0, -1);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public override string ToString() => $"({x:0.00}, {y:0.00})";
+    public override string ToString() => ((Vector3)this).ToString();
 }
 
 public struct Vector3
@@ -277,6 +277,7 @@ public static class Engine
     public static readonly List<GameObject> scene = new();
     internal static readonly List<(MonoBehaviour behaviour, string method, float time)> invokes = new();
     internal const float Slop = 0.0001f;
+    const float Gravity = 9.81f;
     static List<Rigidbody2D> grounded = new();
     static HashSet<(Collider2D, Collider2D)> touching = new(), overlapping = new();
 
@@ -302,7 +303,7 @@ public static class Engine
         // Friction (0.4) slows what rests on a solid; a script that sets the velocity overrides it.
         foreach (var body in grounded.Where(b => b != null))
         {
-            body.velocity.x -= Math.Sign(body.velocity.x) * Math.Min(Math.Abs(body.velocity.x), 0.4f * 9.81f * Time.deltaTime);
+            body.velocity.x -= Math.Sign(body.velocity.x) * Math.Min(Math.Abs(body.velocity.x), 0.4f * Gravity * Time.deltaTime);
         }
         var behaviours = scene.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         foreach (var behaviour in behaviours.Where(b => !b.started))
@@ -339,7 +340,7 @@ public static class Engine
                 continue;
             }
             var box = body.gameObject.components.OfType<Collider2D>().First(c => !c.isTrigger);
-            body.velocity.y -= 9.81f * Time.deltaTime;
+            body.velocity.y -= Gravity * Time.deltaTime;
             bool falling = body.velocity.y < 0;
             Move(body, box, solids, 0);
             if (Move(body, box, solids, 1) && falling)
