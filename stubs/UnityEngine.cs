@@ -277,7 +277,7 @@ public static class Engine
     public static readonly List<GameObject> scene = new();
     internal static readonly List<(MonoBehaviour behaviour, string method, float time)> invokes = new();
     internal const float Slop = 0.0001f;
-    const float Gravity = 9.81f;
+    public const float Gravity = 9.81f;
     static List<Rigidbody2D> grounded = new();
     static HashSet<(Collider2D, Collider2D)> touching = new(), overlapping = new();
 

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 // they run one at a time on the engine's single scene.
 public class JobTests
 {
-    static readonly float Gravity = 9.81f * Time.deltaTime;
+    static readonly float Gravity = Engine.Gravity * Time.deltaTime;
     readonly GameObject player;
     readonly PlayerScript playerScript;
 
@@ -156,7 +156,7 @@ public class JobTests
         PlaceAndPlay(8);
         Play(1, KeyCode.LeftControl);
         Assert.Equal(8 - Gravity, Velocity.y, 3);
-        Assert.Equal(4 - 1 / 60f, zone.GetFloat("Cooldown"), 3);
+        Assert.Equal(4 - Time.deltaTime, zone.GetFloat("Cooldown"), 3);
     }
 
     [Fact]
